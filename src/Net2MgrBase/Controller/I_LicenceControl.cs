@@ -1,0 +1,14 @@
+using System.Windows.Forms;
+
+namespace Net2MgrBase.Controller
+{
+    public interface I_LicenceControl
+    {
+        /// <summary>
+        /// With no argument, asks about the default LicenceKind value.
+        /// </summary>
+        bool IsLicensed(LicenceKind lt = default(LicenceKind));
+        bool IsTrialValid();
+        string GetMachineIdentifier();
+    }
+}
