@@ -1,5 +1,4 @@
 using System;
-using Net2Base.Syncing;
 using Net2MgrBase;
 using a;
 using System.Windows.Forms;

@@ -1,4 +1,5 @@
 using System.Windows.Forms;
+using a;
 
 namespace Net2MgrBase.Controller
 {

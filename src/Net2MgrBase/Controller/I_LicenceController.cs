@@ -1,5 +1,7 @@
 using System.Drawing;
 using System.Windows.Forms;
+using a;
+using B;
 
 
 namespace Net2MgrBase.Controller

@@ -11,6 +11,7 @@ using Net2Base;
 using NetworkUtils;
 using App.Text;
 using System.Diagnostics;
+using B;
 
 namespace Net2MgrBase.Controller
 {
