@@ -77,5 +77,33 @@ namespace Net2MgrBase.Tests
             }
             Assert.False(m_page.IsValid());
         }
+
+        [Fact]
+        public void ConnectWhereNothingListensFailsWithMessage()
+        {
+            m_settings.Net2Port = Ui.FreePort();
+            using (var boxes = new MessageBoxCloser())
+            {
+                Ui.Field<TextBox>(m_panel, "Net2 host").Text = "127.0.0.1";
+                Ui.Click(m_panel, "Connect");
+                Ui.PumpUntil(() => boxes.Seen.Count == 1);
+                Assert.StartsWith("Error", boxes.Seen[0]);
+            }
+            Assert.False(m_page.IsValid());
+        }
+
+        [Fact]
+        public void StoredSignInIsRepeatedWhenPageOpens()
+        {
+            m_settings.Net2Host = "127.0.0.1";
+            m_settings.Net2User = 2;
+            m_settings.Net2Password = "desk";
+            m_settings.Net2Configured = true;
+            var page = new Net2ConnectionCtrl<ConfigSettings>(new Net2Client(), m_form, m_settings, new ToolTip());
+            page.Init();
+            page.Activate();
+            Ui.PumpUntil(() => page.IsValid());
+            Assert.False(page.IsChanged());
+        }
     }
 }

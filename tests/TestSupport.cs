@@ -20,7 +20,7 @@ namespace Net2MgrBase.Tests
     /// </summary>
     internal static class Ui
     {
-        public static readonly string Stubs = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs"));
+        public static readonly string Stubs = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(Ui).Assembly.Location), "../../../../stubs"));
 
         /// <summary>
         /// Starts from no settings file, under a company folder of the tests' own.
@@ -97,24 +97,26 @@ namespace Net2MgrBase.Tests
             return port;
         }
 
+        public static bool Connects(int port)
+        {
+            try
+            {
+                new TcpClient("127.0.0.1", port).Close();
+                return true;
+            }
+            catch (SocketException)
+            {
+                return false;
+            }
+        }
+
         /// <summary>
         /// Starts a Python stand-in that listens on the port, and waits until it accepts.
         /// </summary>
         public static Process StartPython(int port, string arguments)
         {
             var process = Process.Start(new ProcessStartInfo("python3", arguments) { UseShellExecute = false });
-            PumpUntil(() =>
-            {
-                try
-                {
-                    new TcpClient("127.0.0.1", port).Close();
-                    return true;
-                }
-                catch (SocketException)
-                {
-                    return false;
-                }
-            });
+            PumpUntil(() => Connects(port));
             return process;
         }
     }
