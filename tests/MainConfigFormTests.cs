@@ -29,7 +29,6 @@ namespace Net2MgrBase.Tests
             var stored = ConfigSettings.Load<ConfigSettings>();
             stored.Net2Configured = true;
             stored.W();
-            Ui.NewForm().Close();
 
             MainConfigForm form = new MainConfigFormCtrl<ConfigSettings, UserSettings>().CreateForm(new TestLicenceControl());
             form.Show();
