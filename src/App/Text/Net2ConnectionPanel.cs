@@ -42,7 +42,6 @@ namespace App.Text
             m_password.UseSystemPasswordChar = true;
             AddButton("Sign in", "Signs the operator in to the Net2 server.", () => EV_ManualSignupClick?.Invoke(this, EventArgs.Empty));
             m_statusPicture = AddRow("Status", new PictureBox { Size = new Size(32, 32), SizeMode = PictureBoxSizeMode.Zoom }, null);
-            m_statusPicture.Width = 32;
             m_sdkMismatch = AddRow(null, new Label { AutoSize = true, ForeColor = Color.Red }, null);
         }
 

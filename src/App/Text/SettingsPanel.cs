@@ -11,7 +11,7 @@ namespace App.Text
     /// </summary>
     public abstract class SettingsPanel : UserControl
     {
-        private const int FormMargin = 38, HeaderHeight = 68, FooterHeight = 56, RowHeight = 30, CaptionWidth = 170;
+        private const int FormMargin = 38, HeaderHeight = 68, FooterHeight = 56, RowHeight = 30, CaptionWidth = 170, FieldWidth = 260;
 
         protected readonly ToolTip m_toolTip;
         private int m_nextRow = 10;
@@ -45,7 +45,6 @@ namespace App.Text
                 Controls.Add(label);
                 m_captions[control] = label;
                 left += CaptionWidth;
-                control.Width = Math.Max(control.Width, 260);
             }
             control.Location = new Point(left, m_nextRow);
             Controls.Add(control);
@@ -56,14 +55,14 @@ namespace App.Text
 
         protected TextBox AddTextBox(string caption, string tip, Action userEdit)
         {
-            var box = AddRow(caption, new TextBox(), tip);
+            var box = AddRow(caption, new TextBox { Width = FieldWidth }, tip);
             box.TextChanged += (sender, e) => OnUserEdit(userEdit);
             return box;
         }
 
         protected NumericUpDown AddNumber(string caption, string tip, Action userEdit)
         {
-            var box = AddRow(caption, new NumericUpDown { Maximum = int.MaxValue, Width = 100 }, tip);
+            var box = AddRow(caption, new NumericUpDown { Maximum = int.MaxValue, Width = FieldWidth }, tip);
             box.ValueChanged += (sender, e) => OnUserEdit(userEdit);
             return box;
         }
@@ -77,7 +76,7 @@ namespace App.Text
 
         protected ComboBox AddComboBox(string caption, string tip, Action userEdit)
         {
-            var box = AddRow(caption, new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList }, tip);
+            var box = AddRow(caption, new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = FieldWidth }, tip);
             box.SelectedIndexChanged += (sender, e) => OnUserEdit(userEdit);
             return box;
         }
