@@ -96,6 +96,19 @@ namespace Net2MgrBase.Tests
         }
 
         [Fact]
+        public void SectionsSwitchedOffAreChanges()
+        {
+            m_settings.b(true);
+            m_page.MailFiltersEnabled = false;
+            Assert.True(m_page.IsChanged());
+            m_page.WriteSettings();
+            Assert.False(m_settings.h());
+            m_settings.C(true);
+            m_page.MailReportLevelsEnabled = false;
+            Assert.True(m_page.IsChanged());
+        }
+
+        [Fact]
         public void TestEmailReachesSmtpServer()
         {
             int port = Ui.FreePort();

@@ -40,7 +40,7 @@ namespace Net2MgrBase.Controller
         {
             set
             {
-                m_panel.B(true);
+                m_panel.B(value);
                 m_panel.B(m_settings.i());
             }
         }
@@ -48,7 +48,7 @@ namespace Net2MgrBase.Controller
         {
             set
             {
-                m_panel.b(true);
+                m_panel.b(value);
                 m_panel.a(m_settings.J());
             }
         }
@@ -151,7 +151,7 @@ namespace Net2MgrBase.Controller
 
         /// <summary>
         /// Filter and report-level values are compared only when those sections are switched on in
-        /// the panel.
+        /// the panel or in the stored settings.
         /// </summary>
         public bool IsChanged()
         {
@@ -165,11 +165,11 @@ namespace Net2MgrBase.Controller
                         || !m_panel.D().Equals(m_settings.o())
                         || !m_panel.d().Equals(m_settings.P());
 
-            if (m_panel.e())
+            if (m_panel.e() || m_settings.h())
             {
                 ret = ret || m_settings.h() != m_panel.e() || m_settings.i() != m_panel.G();
             }
-            if (m_panel.F())
+            if (m_panel.F() || m_settings.I())
             {
                 ret = ret || m_settings.I() != m_panel.F() || m_settings.J() != m_panel.f();
             }

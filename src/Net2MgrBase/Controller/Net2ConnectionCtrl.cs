@@ -254,9 +254,13 @@ namespace Net2MgrBase.Controller
                     m_net2Connection.SignupToNet2(data.Item1, data.Item2, data.Item3, data.Item4);
 
                     int operatorLevel = m_net2Connection.GetOperatorLevel();
+                    if (!IsNet2VersionCompatible(data.Item3))
+                    {
+                        e.Result = Generic_lang.incompatibleSDK;
+                    }
                     // With no OnCheckOperator handler, any level of 0 or more counts as enough
                     // rights.
-                    if (OperatorIsValid(operatorLevel))
+                    else if (OperatorIsValid(operatorLevel))
                     {
 
                         e.Result = "OK";
