@@ -132,9 +132,7 @@ namespace Net2MgrBase.Controller
 
             baseForm.Controls.Add(m_panel);
             m_panel.Location = new Point(38, 68);
-            m_panel.Anchor = ((AnchorStyles)(((AnchorStyles.Top | AnchorStyles.Bottom)
-            | AnchorStyles.Left)
-            | AnchorStyles.Right));
+            m_panel.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
             m_panel.Visible = false;
         }
 
@@ -288,7 +286,7 @@ namespace Net2MgrBase.Controller
         {
             m_panel.Enabled = true;
             // "OK" is the success marker; any other result is a message to show.
-            if ("OK".Equals((string)e.Result))
+            if ("OK".Equals(e.Result))
             {
                 m_panel.SetOperatorList(m_net2Operators);
                 m_panel.SetConnectionSignedUp();
@@ -374,7 +372,7 @@ namespace Net2MgrBase.Controller
         private void ManualConnectToTheNet2ServerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             ActivityStartStop(false);
-            if ("OK".Equals((string)e.Result))
+            if ("OK".Equals(e.Result))
             {
                 m_panel.SetOperatorList(m_net2Operators);
                 m_panel.SetConnectionEstablshed();

@@ -23,9 +23,7 @@ namespace Net2MgrBase.Controller
             m_panel = new ReportSelectionPanel(tooltip);
             baseForm.Controls.Add(m_panel);
             m_panel.Location = new Point(38, 68);
-            m_panel.Anchor = ((AnchorStyles)(((AnchorStyles.Top | AnchorStyles.Bottom)
-            | AnchorStyles.Left)
-            | AnchorStyles.Right));
+            m_panel.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
             m_panel.Visible = false;
         }
 
