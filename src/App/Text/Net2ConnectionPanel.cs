@@ -89,7 +89,7 @@ namespace App.Text
         }
 
         public void SetConnectionFailed() { ShowStatus(Status.Disconnected); }
-        public void SetConnectionEstablshed() { ShowStatus(Status.Connected); }
+        public void SetConnectionEstablished() { ShowStatus(Status.Connected); }
         public void SetConnectionSignedUp() { ShowStatus(Status.Authenticated); }
         public void SetConnectionError() { ShowStatus(Status.Error); }
 

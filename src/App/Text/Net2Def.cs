@@ -4,7 +4,7 @@ using System.Windows.Forms;
 
 namespace App.Text
 {
-    public delegate void StringCallback(String sVarMid);
+    public delegate void StringCallback(String value);
     /// <summary>
     /// Maps an arbitrary object to the image shown for it.
     /// </summary>

@@ -69,7 +69,7 @@ namespace Net2MgrBase.Controller
             m_panel.C(m_settings.o());
             m_panel.c(m_settings.P());
             m_panel.D(m_settings.L());
-            m_panel.A(new EventHandler(this.HandleSomeCHanged));
+            m_panel.A(new EventHandler(this.HandleSomeChanged));
             m_panel.fm += new EventHandler(SendTestEmail);
 
 
@@ -91,7 +91,7 @@ namespace Net2MgrBase.Controller
             m_panel.Visible = false;
         }
 
-        private void HandleSomeCHanged(object sender, EventArgs e)
+        private void HandleSomeChanged(object sender, EventArgs e)
         {
             // The enable event fires only on a real change, while validity is reported after every
             // edit.

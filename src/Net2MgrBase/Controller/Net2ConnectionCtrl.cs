@@ -108,7 +108,7 @@ namespace Net2MgrBase.Controller
         /// True while a background connect runs; IsValid stays false in that time even if the page
         /// was configured before.
         /// </summary>
-        private bool m_pageActive;
+        private bool m_activityRunning;
 
         public Net2ConnectionCtrl(Net2Client net2Connection, Form baseForm, T settings, ToolTip tooltip)
         {
@@ -189,7 +189,7 @@ namespace Net2MgrBase.Controller
         /// </summary>
         public bool IsValid()
         {
-            return m_net2Configured && !m_pageActive;
+            return m_net2Configured && !m_activityRunning;
         }
 
         public bool IsChanged()
@@ -270,9 +270,9 @@ namespace Net2MgrBase.Controller
                         e.Result = Generic_lang.insufficientOperatorRights;
                     }
                 }
-                catch (Exception ax)
+                catch (Exception ex)
                 {
-                    e.Result = string.Format(Generic_lang.signupFailed, ax.Message);
+                    e.Result = string.Format(Generic_lang.signupFailed, ex.Message);
                     m_net2Configured = false;
                 }
             }
@@ -307,7 +307,7 @@ namespace Net2MgrBase.Controller
         private void ActivityStartStop(bool start)
         {
             m_panel.Enabled = !start;
-            m_pageActive = start;
+            m_activityRunning = start;
             OnActivityStartStop?.Invoke(this, start);
         }
 
@@ -358,9 +358,9 @@ namespace Net2MgrBase.Controller
                         e.Result = "OK";
                     }
                 }
-                catch (Exception ax)
+                catch (Exception ex)
                 {
-                    e.Result = string.Format(Generic_lang.netConnectionFailedWithMess, ax.Message);
+                    e.Result = string.Format(Generic_lang.netConnectionFailedWithMess, ex.Message);
                     m_net2Configured = false;
                 }
             }
@@ -375,7 +375,7 @@ namespace Net2MgrBase.Controller
             if ("OK".Equals(e.Result))
             {
                 m_panel.SetOperatorList(m_net2Operators);
-                m_panel.SetConnectionEstablshed();
+                m_panel.SetConnectionEstablished();
                 m_connectionState = ConnectionState.CONNECTED;
             }
             else
@@ -410,7 +410,7 @@ namespace Net2MgrBase.Controller
             if (m_connectionState == ConnectionState.SIGNED_UP)
             {
                 m_connectionState = ConnectionState.CONNECTED;
-                m_panel.SetConnectionEstablshed();
+                m_panel.SetConnectionEstablished();
                 OnValidityChanged?.Invoke(this, false);
             }
         }
@@ -487,18 +487,18 @@ namespace Net2MgrBase.Controller
                 else
                 {
                     FlexibleMessageBox.Show(Generic_lang.insufficientOperatorRights, Generic_lang.mbErrorMessage, MessageBoxButtons.OK, MessageBoxIcon.Information);
-                    m_panel.SetConnectionEstablshed();
+                    m_panel.SetConnectionEstablished();
                     m_net2Configured = false;
                     m_connectionState = ConnectionState.CONNECTED;
                     m_logger.Debug("OnManualSignUpToNet2() operator hase insufficient rights.");
                 }
             }
-            catch (System.Exception ax)
+            catch (System.Exception ex)
             {
                 // The connection state is left as it was; only the configured flag is cleared.
-                FlexibleMessageBox.Show(Generic_lang.signupNet2Failed + ax.Message, Generic_lang.mbErrorMessage, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                FlexibleMessageBox.Show(Generic_lang.signupNet2Failed + ex.Message, Generic_lang.mbErrorMessage, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 m_net2Configured = false;
-                m_logger.WarnFormat("OnManualSignUpToNet2() Exception: {0}.", ax.Message);
+                m_logger.WarnFormat("OnManualSignUpToNet2() Exception: {0}.", ex.Message);
             }
             // Raised on every path, so listeners always see the result of this attempt.
             OnValidityChanged?.Invoke(this, m_net2Configured);

@@ -48,7 +48,7 @@ namespace Net2MgrBase.Controller
         public void WriteSettings()
         {
             Net2Base.DAO.ServiceAPIInterfaceType origServiceAPIInterfaceType = m_settings.ServiceAPIInterfaceType;
-            int orignServiceAPIInterfacePort = m_settings.ServiceAPIInterfacePort;
+            int origServiceAPIInterfacePort = m_settings.ServiceAPIInterfacePort;
 
             m_settings.ServiceAPIInterfaceType = m_panel.ServiceAPIInterfaceType;
             m_settings.ServiceAPIInterfacePort = m_panel.ServiceAPIInterfacePort;
@@ -63,7 +63,7 @@ namespace Net2MgrBase.Controller
             ConfigureFirewall(m_settings.ServiceAPIInterfacePort, m_settings.ServiceAPIInterfaceType);
             // Deleting the old reservation first lets the same address be registered again when
             // only the certificate fields changed.
-            DeleteACL(origServiceAPIInterfaceType, orignServiceAPIInterfacePort);
+            DeleteACL(origServiceAPIInterfaceType, origServiceAPIInterfacePort);
             SetACL(m_settings.ServiceAPIInterfaceType, m_settings.ServiceAPIInterfacePort);
         }
 
@@ -125,11 +125,10 @@ namespace Net2MgrBase.Controller
         private void ConfigureFirewall(int port, ServiceAPIInterfaceType apiInterface)
         {
             string serviceName = AppIdentity.ServiceName;
-            var asm1 = Assembly.GetExecutingAssembly().CodeBase;
-            UriBuilder uri1 = new UriBuilder(asm1);
+            UriBuilder uri = new UriBuilder(Assembly.GetExecutingAssembly().CodeBase);
             // Path of the service executable, assumed to sit next to this assembly and be named
             // after the service, e.g. a service "X" gives "<dir>\X.exe".
-            string execFilePath = System.IO.Path.Combine(Path.GetDirectoryName(Uri.UnescapeDataString(uri1.Path)), serviceName + ".exe");
+            string execFilePath = System.IO.Path.Combine(Path.GetDirectoryName(Uri.UnescapeDataString(uri.Path)), serviceName + ".exe");
             string ruleName = serviceName + " Service API In";
             var firewallManager = new Firewall();
 
