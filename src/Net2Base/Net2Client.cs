@@ -21,6 +21,7 @@ namespace Net2Base
         private string m_host;
         private int m_port;
         private int m_operatorLevel = -1;
+        private string m_serverVersion;
 
         /// <summary>
         /// Returns the server's operators, id to name.
@@ -29,6 +30,7 @@ namespace Net2Base
         {
             m_host = host;
             m_port = port;
+            m_serverVersion = null;
             var operators = new Dictionary<int, string>();
             foreach (string line in Request("OPERATORS"))
             {
@@ -45,6 +47,7 @@ namespace Net2Base
         {
             m_host = host;
             m_port = port;
+            m_serverVersion = null;
             string reply = Request("SIGNUP " + userId + "\t" + password).FirstOrDefault() ?? "";
             if (!reply.StartsWith("OK "))
             {
@@ -61,9 +64,16 @@ namespace Net2Base
             return m_operatorLevel;
         }
 
+        /// <summary>
+        /// Asks the server once per connect or sign-in; later calls reuse the reply.
+        /// </summary>
         public string GetServerVersion()
         {
-            return Request("VERSION").FirstOrDefault() ?? "";
+            if (m_serverVersion == null)
+            {
+                m_serverVersion = Request("VERSION").FirstOrDefault() ?? "";
+            }
+            return m_serverVersion;
         }
 
         public int[] GetVersion()
